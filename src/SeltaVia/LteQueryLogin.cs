@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+using SeltaVia.Tool.LteQuery;
+
+namespace SeltaVia
+{
+    public partial class LteQueryLogin : UserControl
+    {
+        // Constructor
+        public LteQueryLogin(LteQueryVM vm)
+        {
+            InitializeComponent();
+            // Binds the caller's view model instead of creating its own.
+            this.DataContext = vm;
+        } 
+    }
+}
