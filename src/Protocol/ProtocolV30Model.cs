@@ -281,35 +281,4 @@ namespace Protocol
             return true;
         }
     }
-
-    public class ProtocolV31RecvEventArgs : System.EventArgs
-    {
-        public bool Result;
-        public ProtocolV31Model.Cmd RecvCmd
-        {
-            get; set;
-        }
-
-        public string DeviceType
-        {
-            get; set;
-        }
-
-        public string Version
-        {
-            get; set;
-        }
-
-        public string Uid
-        {
-            get; set;
-        }
-
-        public ProtocolV31RecvEventArgs(bool result)
-        {
-            Result = result;
-        }
-
-    }
-
 }

@@ -3,7 +3,6 @@ using SeltaVia.Tool.Protocol;
 using SeltaVia.Tool.Protocol.V32;
 using System;
 using static Protocol.ProtocolV32Model;
-using static Protocol.ProtocolV32UdpModel;
 
 namespace Protocol
 {

@@ -8,17 +8,13 @@ using Timer = System.Timers.Timer;
 using System.IO.Ports;
 using Newtonsoft.Json;
 using System.Management;
-using HandyControl.Tools.Extension;
-using static System.Windows.Forms.AxHost;
 using System.CodeDom;
 using System.Windows.Interop;
 using System.Net.Http;
 using HandyControl.Controls;
-using AutoUpdaterDotNET;
 using System.Windows.Media.Media3D;
 using Protocol;
 using CmdTool;
-using MessageBox = HandyControl.Controls.MessageBox;
 
 namespace SeltaVia
 {

@@ -1,7 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using HandyControl.Controls;
-using HandyControl.Data;
-using HandyControl.Tools.Extension;
 using System.Diagnostics;
 using System.Net.Http;
 using System.Xml;

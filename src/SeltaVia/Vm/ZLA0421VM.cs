@@ -7,7 +7,7 @@ using System.Resources;
 using System.Windows.Controls;
 using System.Timers;
 using Stateless;
-using System.Runtime.Remoting.Messaging;
+using Protocol;
 using SeltaVia.Tool;
 using SeltaVia.Tool.Protocol.V30;
 using SeltaVia.Tool.Protocol;

@@ -4,9 +4,9 @@ using Stateless;
 using System;
 using System.Timers;
 using System.Windows;
-using SeltaVia.Protocol;
+using Protocol;
 using SeltaVia.Tool.Protocol.V32;
-using static SeltaVia.Protocol.ProtocolV32Model;
+using static Protocol.ProtocolV32Model;
 
 namespace SeltaVia.Vm
 {

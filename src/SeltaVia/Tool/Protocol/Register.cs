@@ -98,7 +98,7 @@ namespace SeltaVia.Tool.Protocol
         public byte Count { get; set; }
         public byte[] Data { get; set; }
 
-        public RegisterElement(ushort regAdd, byte count, byte[] data)
+        public RegisterElement(ushort regAdd, byte count, byte[] data = null)
         {
             this.RegAdd = regAdd;
             this.Count = count;
