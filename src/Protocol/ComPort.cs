@@ -43,10 +43,10 @@ namespace Protocol
             _timer = new Timer(50);
             _timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
             _timer.AutoReset = false;
-            // This timer keeps AutoReset at its default of true, so only a reply or a new SendAck
-            // stops it.
+            // AutoReset false: one TIMEOUT per unanswered request, unless a reply stops it first.
             _ackTimer = new Timer(500);
             _ackTimer.Elapsed += new ElapsedEventHandler(AckTimer_Elapsed);
+            _ackTimer.AutoReset = false;
 
             UpdataNames();
         }
