@@ -14,7 +14,7 @@ namespace SeltaVia.Vm
     public partial class DownloadVM:ObservableObject
     {
 
-        private string xmlUrl = "http://files.example/app/DownloadList.xml";
+        private string xmlUrl = System.Environment.GetEnvironmentVariable("SELTAVIA_DOWNLOADS_URL") ?? "http://files.example/app/DownloadList.xml";
 
         [ObservableProperty]
         private DownloadList myDownloadList = new DownloadList();
@@ -37,7 +37,7 @@ namespace SeltaVia.Vm
                 Growl.Info("下载地址出错!", "");
                 return;
             }
-            Process.Start(link);
+            Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
         }
 
         private bool UpdateDownloadList()

@@ -26,7 +26,7 @@ namespace SeltaVia.Vm
         [ObservableProperty]
         private ProductObj selectProduct = new ProductObj();
 
-        private readonly string xmlUrl = "https://downloads.example/app/catalog/Products.xml";
+        private readonly string xmlUrl = System.Environment.GetEnvironmentVariable("SELTAVIA_PRODUCTS_URL") ?? "https://downloads.example/app/catalog/Products.xml";
 
         public ProductVM()
         {
@@ -53,7 +53,7 @@ namespace SeltaVia.Vm
             }
 
             // 打开URL
-            System.Diagnostics.Process.Start(link);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
         }
 
         /// <summary>
