@@ -112,7 +112,8 @@ namespace ZlaDevice
                 case "ZLA0421": return Version;
                 case "ZLA0811": return new byte[] { 0x08 }.Concat(Version).Concat(Encoding.ASCII.GetBytes(Name)).ToArray();
                 default:
-                    byte type = DeviceType.Dict.First(d => d.Value == Model || (Model == "ZLA011" && d.Key == 0x01)).Key;
+                    // ZLA011 goes by the family name ZLA01[1/2/3].
+                    byte type = Model == "ZLA011" ? (byte)0x01 : DeviceType.Dict.First(d => d.Value == Model).Key;
                     return new byte[] { type }.Concat(Version).Concat(Id).ToArray();
             }
         }
