@@ -24,7 +24,7 @@ namespace SeltaVia.Tool.LteQuery
         /// Every operation posts to this one address; the "Function" request header selects login,
         /// get-bind or bind.
         /// </summary>
-        const string fc_siminfo = "https://siminfo.example";
+        static readonly string fc_siminfo = System.Environment.GetEnvironmentVariable("SELTAVIA_SIMINFO_URL") ?? "https://siminfo.example";
         #endregion
 
         [ObservableProperty]
