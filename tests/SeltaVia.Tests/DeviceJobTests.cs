@@ -16,7 +16,7 @@ namespace SeltaVia.Tests
         static void Step(dynamic vm, string tag, string status)
         {
             vm.OperateCommand.Execute(tag);
-            Wait.Until(() => vm.StatusText == status, $"{tag}: {status} (now {vm.StatusText})");
+            Wait.Until(() => vm.StatusText == status && !vm.Port.Busy, $"{tag}: {status} (now {vm.StatusText})");
         }
 
         /// <summary>

@@ -36,6 +36,8 @@ namespace SeltaVia.Tests
             ProtocolRecvEventArgs Reply()
             {
                 Assert.True(replies.TryTake(out var reply, 3000), "no reply");
+                // The reply is raised before the port clears Busy, and a send before that is refused.
+                Wait.Until(() => !port.Busy, "port free");
                 return reply;
             }
 
