@@ -11,6 +11,8 @@ namespace Protocol
     {
         private Timer _timer;
         private Timer _ackTimer;
+        // Held while a reply or a timeout settles the pending request, so only one of them does.
+        private readonly System.Threading.Lock _ackLock = new();
         private SerialPort _port;
         /// <summary>
         /// A burst longer than 1024 bytes is split, the excess being read by a later timer tick.
@@ -118,6 +120,7 @@ namespace Protocol
 
             // Only a burst arriving while Busy counts as the reply; any packet still reaches
             // RecvPackHandler first.
+            using var ackScope = _ackLock.EnterScope();
             if (Busy)
             {
                 _ackTimer.Stop();
@@ -166,6 +169,11 @@ namespace Protocol
         private void AckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Fires TIMEOUT when no burst arrived within waitAckMs of the send.
+            using var ackScope = _ackLock.EnterScope();
+            if (!Busy)
+            {
+                return;
+            }
             Busy = false;
             var args = new ComPortAckArgs(ComPortAckArgs.ResultEnum.TIMEOUT);
             if (AckEvent != null)

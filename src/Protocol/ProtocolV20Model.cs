@@ -331,12 +331,11 @@ namespace Protocol
             switch ((Cmd)command.cmd)
             {
                 case Cmd.CONNECT_ACK:
-                    if (command.data_len == 9)
+                    // Payload is one type byte, four version bytes and four ID bytes. A type byte
+                    // that is not a key of DeviceTypeDict leaves Result false.
+                    if (command.data_len == 9 && DeviceTypeDict.TryGetValue(command.data[0], out string connectType))
                     {
-                        // Payload is one type byte, four version bytes and four ID bytes. The type
-                        // byte must be a key of DeviceTypeDict, or the indexer throws
-                        // KeyNotFoundException.
-                        portRecvArg.DeviceType = DeviceTypeDict[command.data[0]];
+                        portRecvArg.DeviceType = connectType;
                         portRecvArg.Version = $"{command.data[1]}.{command.data[2]}.{command.data[3]}.{command.data[4]}";
                         portRecvArg.Uid = string.Format("{0:x2}{1:x2}{2:x2}{3:x2}", command.data[5], command.data[6], command.data[7], command.data[8]);
                         portRecvArg.Result = true;
@@ -346,9 +345,9 @@ namespace Protocol
                     portRecvArg.Result = true;
                     break;
                 case Cmd.READ_INFO_ACK:
-                    if (command.data_len == 9)
+                    if (command.data_len == 9 && DeviceTypeDict.TryGetValue(command.data[0], out string infoType))
                     {
-                        portRecvArg.DeviceType = DeviceTypeDict[command.data[0]];
+                        portRecvArg.DeviceType = infoType;
                         portRecvArg.Version = $"{command.data[1]}.{command.data[2]}.{command.data[3]}.{command.data[4]}";
                         portRecvArg.Uid = string.Format("{0:x2}{1:x2}{2:x2}{3:x2}", command.data[5], command.data[6], command.data[7], command.data[8]);
                         portRecvArg.Result = true;

@@ -181,12 +181,10 @@ namespace Protocol
             {
                 case Cmd.CONNECT_ACK:
                     // Only a 9-byte reply is parsed: byte 0 is the device type code, bytes 1-4 the
-                    // version, bytes 5-8 the ID.
-                    if (command.data_len == 9)
+                    // version, bytes 5-8 the ID. An unknown type code leaves Result false.
+                    if (command.data_len == 9 && DeviceType.Dict.TryGetValue(command.data[0], out string connectType))
                     {
-                        // An unknown type code throws here because the dictionary indexer is used,
-                        // not a lookup that can fail quietly.
-                        args.DeviceType = DeviceType.Dict[command.data[0]];
+                        args.DeviceType = connectType;
                         // Connect succeeds only for a ZLA0441 device; any other type is still
                         // reported, with Result false.
                         if (args.DeviceType.Contains("ZLA0441"))
@@ -200,9 +198,9 @@ namespace Protocol
                     }
                     break;
                 case Cmd.READ_INFO_ACK:
-                    if (command.data_len == 9)
+                    if (command.data_len == 9 && DeviceType.Dict.TryGetValue(command.data[0], out string infoType))
                     {
-                        args.DeviceType = DeviceType.Dict[command.data[0]];
+                        args.DeviceType = infoType;
                         args.Version = $"{command.data[1]}.{command.data[2]}.{command.data[3]}.{command.data[4]}";
                         args.Uid = $"{command.data[5]:x2}{command.data[6]:x2}{command.data[7]:x2}{command.data[8]:x2}";
                         args.Result = true;

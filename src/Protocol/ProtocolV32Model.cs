@@ -186,12 +186,10 @@ namespace Protocol
                 {
                     case Cmd.CONNECT_ACK://建立连接响应
                         // A 9-byte payload is one type byte, four version bytes and four ID bytes.
-                        // Any other length leaves Result false.
-                        if (recvCmd.data_len == 9)
+                        // Any other length, or an unknown type byte, leaves Result false.
+                        if (recvCmd.data_len == 9 && DeviceType.Dict.TryGetValue(recvCmd.data[0], out string connectType))
                         {
-                            // An unknown type byte throws KeyNotFoundException from the dictionary
-                            // lookup, and the exception is not caught here.
-                            protocolV32RecvArg.DeviceType = DeviceType.Dict[recvCmd.data[0]];//获取设备类型
+                            protocolV32RecvArg.DeviceType = connectType;//获取设备类型
                             if (protocolV32RecvArg.DeviceType.Contains("ZLA0451"))//必须是特定的，否则失败
                             {
                                 protocolV32RecvArg.Version = recvCmd.data[1] + "." + recvCmd.data[2] + "."
@@ -206,11 +204,11 @@ namespace Protocol
                         }
                         break;
                     case Cmd.READ_INFO_ACK://查询设备信息响应
-                        if (recvCmd.data_len == 9)
+                        if (recvCmd.data_len == 9 && DeviceType.Dict.TryGetValue(recvCmd.data[0], out string infoType))
                         {
                             // Unlike CONNECT_ACK, the device type is not checked here, so any
                             // known type counts as success.
-                            protocolV32RecvArg.DeviceType = DeviceType.Dict[recvCmd.data[0]];//获取设备类型
+                            protocolV32RecvArg.DeviceType = infoType;//获取设备类型
                             protocolV32RecvArg.Version = recvCmd.data[1] + "." + recvCmd.data[2] + "."
                                 + recvCmd.data[3] + "." + recvCmd.data[4];//版本号
                             protocolV32RecvArg.Uid =

@@ -204,12 +204,10 @@ namespace Protocol
             {
                 case Cmd.CONNECT_ACK:
                     // Nine bytes are expected: type, four version parts and a four-byte ID. Other
-                    // lengths leave Result false.
-                    if (cmd.data_len == 9)
+                    // lengths, or an unknown type byte, leave Result false.
+                    if (cmd.data_len == 9 && SeltaVia.Tool.Protocol.DeviceType.Dict.TryGetValue(cmd.data[0], out string connectType))
                     {
-                        // An unknown type byte makes the dictionary lookup throw rather than
-                        // return a failed result.
-                        eventArgs.DeviceType = SeltaVia.Tool.Protocol.DeviceType.Dict[cmd.data[0]];
+                        eventArgs.DeviceType = connectType;
                         // On connect, only a device whose type name contains ZLA0452 counts as
                         // success; other types still report DeviceType.
                         if (eventArgs.DeviceType.Contains("ZLA0452"))
@@ -227,10 +225,10 @@ namespace Protocol
                     }
                     break;
                 case Cmd.READ_INFO_ACK:
-                    // Unlike the connect reply, any device type is accepted here.
-                    if (cmd.data_len == 9)
+                    // Unlike the connect reply, any known device type is accepted here.
+                    if (cmd.data_len == 9 && SeltaVia.Tool.Protocol.DeviceType.Dict.TryGetValue(cmd.data[0], out string infoType))
                     {
-                        eventArgs.DeviceType = SeltaVia.Tool.Protocol.DeviceType.Dict[cmd.data[0]];
+                        eventArgs.DeviceType = infoType;
                         eventArgs.Version = cmd.data[1].ToString() + "."
                                            + cmd.data[2].ToString() + "."
                                            + cmd.data[3].ToString() + "."

@@ -293,9 +293,11 @@ namespace Protocol
             {
                 //探测回复
                 case Cmd.CONNECT_ACK:
-                    // The first data byte indexes DeviceType.Dict directly, so an unknown type
-                    // byte throws here.
-                    recvEventArgs.DeviceType = DeviceType.Dict[recvcmd.data[0]];       //设备类型
+                    // A reply shorter than the five header bytes, or of an unknown type, leaves
+                    // Result false.
+                    if (recvcmd.data_len < 5 || !DeviceType.Dict.TryGetValue(recvcmd.data[0], out string connectType))
+                        break;
+                    recvEventArgs.DeviceType = connectType;       //设备类型
                     // A connect reply counts as valid only for a ZLA0811 device; other types
                     // return Result false but keep the type.
                     if (recvEventArgs.DeviceType.Contains("ZLA0811"))
@@ -305,8 +307,7 @@ namespace Protocol
                                                 recvcmd.data[3].ToString() + "." +
                                                 recvcmd.data[4].ToString();       //设备版本号
 
-                        // The name is everything after the five header bytes, so data_len must be
-                        // at least 5.
+                        // The name is everything after the five header bytes.
                         recvEventArgs.DevName = Encoding.ASCII.GetString(recvcmd.data, 5, (recvcmd.data_len - 5));
                         DevName = recvEventArgs.DevName;    //设备名称
                         recvEventArgs.Result = true;        //回复合法
@@ -315,7 +316,9 @@ namespace Protocol
 
                 //信息回复
                 case Cmd.READ_INFO_ACK:
-                    recvEventArgs.DeviceType = DeviceType.Dict[recvcmd.data[0]];       //设备类型
+                    if (recvcmd.data_len < 5 || !DeviceType.Dict.TryGetValue(recvcmd.data[0], out string infoType))
+                        break;
+                    recvEventArgs.DeviceType = infoType;       //设备类型
                     recvEventArgs.Version = recvcmd.data[1].ToString() + "." +
                                             recvcmd.data[2].ToString() + "." +
                                             recvcmd.data[3].ToString() + "." +

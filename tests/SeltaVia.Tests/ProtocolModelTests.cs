@@ -6,6 +6,7 @@ using Protocol;
 using SeltaVia.Tool.Protocol.V20;
 using SeltaVia.Tool.Protocol.V30;
 using SeltaVia.Tool.Protocol.V31;
+using SeltaVia.Tool.Protocol.V33;
 using SeltaVia.Tool.Protocol.V41;
 using Xunit;
 
@@ -127,6 +128,11 @@ namespace SeltaVia.Tests
             // V20: a REG_READ_ACK whose block is cut short
             var v20 = new ProtocolV20Model(new ComPort(), new MemoryV20Params());
             Assert.False(v20.RecvDataParse(Command.Pack(0x38, new byte[] { 0x00, 0x10, 0x03, 0x01 })).Result);
+
+            // V20 and V33: a connect reply with a type byte they do not know fails instead of throwing
+            Assert.False(v20.RecvDataParse(Command.Pack(0x12, new byte[] { 0x06, 1, 2, 3, 4, 0x0A, 0xFF, 0, 1 })).Result);
+            var v33 = new ProtocolV33Model(new ComPort(), new ParamsZLA0452());
+            Assert.False(v33.RecvDataParse(Command.Pack(0x12, new byte[] { 0x09, 1, 2, 3, 4, 0x0A, 0xFF, 0, 1 })).Result);
         }
     }
 }

@@ -60,6 +60,12 @@ namespace SeltaVia.Vm
 
         Timer tm;
 
+        /// <summary>
+        /// Held by each tick, so a tick that starts while the previous one still queries waits
+        /// for it.
+        /// </summary>
+        readonly System.Threading.Lock tick = new();
+
         public ComTipsVM()
         {
             UpdataComs();
@@ -79,6 +85,7 @@ namespace SeltaVia.Vm
         /// </summary>
         private void Tm_Elapsed(object sender, ElapsedEventArgs e)
         {
+            using var tickScope = tick.EnterScope();
             string[] ports = SerialPort.GetPortNames();
             if (ports == null)
             {

@@ -45,7 +45,7 @@ namespace SeltaVia.Vm
             try
             {
                 XmlSerializer dserializer = new(typeof(DownloadList));
-                XmlTextReader xmlTextReader = new (xmlUrl);
+                using XmlTextReader xmlTextReader = new (xmlUrl);
                 xmlTextReader.XmlResolver = null;
                 MyDownloadList = (dserializer.Deserialize(xmlTextReader) as DownloadList)!;
             }

@@ -81,7 +81,7 @@ namespace SeltaVia.Vm
             try 
             {
                 XmlSerializer mySerializer = new XmlSerializer(typeof(ProductList));
-                XmlTextReader myXmlReader = new XmlTextReader(xmlUrl);
+                using XmlTextReader myXmlReader = new XmlTextReader(xmlUrl);
                 // DTDs are refused so the remote document cannot pull in external entities.
                 myXmlReader.DtdProcessing = DtdProcessing.Prohibit;
                 MyProductList = mySerializer.Deserialize(myXmlReader) as ProductList;

@@ -82,12 +82,13 @@ namespace SeltaVia.Tool.LteQuery
             DisplayPage = ucLogin;
 
             // Device names may come from another thread. The collection is bound to the UI, so the
-            // add is marshalled to the dispatcher. Names already in the list are ignored.
+            // check and the add are marshalled to the dispatcher. Names already in the list are
+            // ignored.
             WeakReferenceMessenger.Default.Register<MessageDeviceName>(this, (r, m) =>
             {
-                if (BindItems.Any(item => item.DeviceName == m.Value)) return;
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (BindItems.Any(item => item.DeviceName == m.Value)) return;
                     BindItem item = new()
                     {
                         DeviceName = m.Value,
@@ -109,11 +110,18 @@ namespace SeltaVia.Tool.LteQuery
                     Growl.Error("错误次数太多，禁止登录");
                     return;
                 }
-                if (await LoginAsync())
+                bool? login = await LoginAsync();
+                if (login == true)
                 {
                     error = 0;
                     IfLogin = true;
                     StatusText = "登录成功";
+                }
+                else if (login == null)
+                {
+                    StatusText = "登录失败";
+                    InfoText = "请检查网络";
+                    Growl.Error("请检查网络");
                 }
                 else
                 {
@@ -208,7 +216,10 @@ namespace SeltaVia.Tool.LteQuery
             DisplayQueryItems = QueryItems;
         }
 
-        async Task<bool> LoginAsync()
+        /// <summary>
+        /// Null when the server could not be reached, which says nothing of the credentials.
+        /// </summary>
+        async Task<bool?> LoginAsync()
         {
             if (Username == null)
                 return false;
@@ -246,6 +257,10 @@ namespace SeltaVia.Tool.LteQuery
                     DisplayPage = ucMain;
                     return true;
                 }
+            }
+            catch (Exception e) when (e is HttpRequestException or TaskCanceledException)
+            {
+                return null;
             }
             catch (Exception)
             {
@@ -319,8 +334,8 @@ namespace SeltaVia.Tool.LteQuery
                     if (!string.IsNullOrEmpty(json))
                     {
                         // An empty body keeps the previous list and still reports success. A JSON
-                        // "null" body sets the list to null.
-                        QueryItems = JsonConvert.DeserializeObject<ObservableCollection<QueryItem>>(json);
+                        // "null" body gives an empty list.
+                        QueryItems = JsonConvert.DeserializeObject<ObservableCollection<QueryItem>>(json) ?? new();
                     }
                     Growl.Success($"查询成功：数量{QueryItems?.Count}");
 
@@ -329,6 +344,7 @@ namespace SeltaVia.Tool.LteQuery
             }
             catch
             {
+                Growl.Error("查询失败");
                 return false;
             }
         }
@@ -412,6 +428,7 @@ namespace SeltaVia.Tool.LteQuery
             }
             catch
             {
+                Growl.Error("添加失败");
                 return false;
             }
         }
