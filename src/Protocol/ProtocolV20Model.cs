@@ -257,25 +257,25 @@ namespace Protocol
             List<RegisterElement> requestElements = new List<RegisterElement>();
             byte[] buff;
 
-            buff = new byte[3]; ;
+            buff = new byte[3];
             buff[0] = LoraCh;
             buff[1] = LoraSpeed;
             buff[2] = LoraPower;
             requestElements.Add(new RegisterElement(0x10, 3, buff));
 
-            buff = new byte[4]; ;
+            buff = new byte[4];
             buff[0] = UartBaud;
             buff[1] = UartBit;
             buff[2] = UartParity;
             buff[3] = UartStop;
             requestElements.Add(new RegisterElement(0x20, 4, buff));
 
-            buff = new byte[2]; ;
+            buff = new byte[2];
             buff[0] = NetMode;
             buff[1] = NetAddOut;
             requestElements.Add(new RegisterElement(0x40, 2, buff));
 
-            buff = new byte[4]; ;
+            buff = new byte[4];
             // Addresses go out high byte first: 0x1234 becomes 0x12, 0x34.
             buff[0] = (byte)(LocolAdd >> 8);
             buff[1] = (byte)(LocolAdd);
@@ -283,7 +283,7 @@ namespace Protocol
             buff[3] = (byte)(DestAdd);
             requestElements.Add(new RegisterElement(0x50, 4, buff));
 
-            buff = new byte[8]; ;
+            buff = new byte[8];
             buff[0] = (byte)(RelayAdd1 >> 8);
             buff[1] = (byte)(RelayAdd1);
             buff[2] = (byte)(RelayAdd2 >> 8);
@@ -325,7 +325,7 @@ namespace Protocol
             }
             // RecvCmd is set before parsing, so listeners see which reply arrived even when Result
             // stays false.
-            portRecvArg.RecvCmd = (ProtocolV20Model.Cmd)command.cmd;
+            portRecvArg.RecvCmd = (Cmd)command.cmd;
 
             // 根据命令解析数据
             switch ((Cmd)command.cmd)

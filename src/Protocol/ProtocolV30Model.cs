@@ -203,8 +203,8 @@ namespace Protocol
             }
             // The code is cast even when it is not a known Cmd value; such replies fall to the
             // default case and stay unsuccessful.
-            Args.RecvCmd = (ProtocolV30Model.Cmd)cmd.cmd;
-            switch ((ProtocolV30Model.Cmd)cmd.cmd)
+            Args.RecvCmd = (Cmd)cmd.cmd;
+            switch ((Cmd)cmd.cmd)
             {
                 case Cmd.CONNECT_ACK:
                     // The reply is read as ASCII and only needs to contain the model name; any
@@ -262,18 +262,18 @@ namespace Protocol
 
             // Each assignment goes through the generated property and raises a change
             // notification, so bound views update as the reply is parsed.
-            M1Baud = (byte)(data[0]);
-            M1Bit = (byte)(data[1]);
-            M1Parity = (byte)(data[2]);
-            M1Stop = (byte)(data[3]);
-            M2Baud = (byte)(data[4]);
-            M2Bit = (byte)(data[5]);
-            M2Parity = (byte)(data[6]);
-            M2Stop = (byte)(data[7]);
-            S1Baud = (byte)(data[8]);
-            S1Bit = (byte)(data[9]);
-            S1Parity = (byte)(data[10]);
-            S1Stop = (byte)(data[11]);
+            M1Baud = data[0];
+            M1Bit = data[1];
+            M1Parity = data[2];
+            M1Stop = data[3];
+            M2Baud = data[4];
+            M2Bit = data[5];
+            M2Parity = data[6];
+            M2Stop = data[7];
+            S1Baud = data[8];
+            S1Bit = data[9];
+            S1Parity = data[10];
+            S1Stop = data[11];
             // Inverse of the write split, for example 0x03 and 0xE8 give 3*256+232 = 1000; the sum
             // of two bytes never exceeds 65535, so the conversion cannot overflow.
             M1Timeout = System.Convert.ToUInt16((data[12] << 8) + data[13]);

@@ -219,17 +219,17 @@ namespace Protocol
                     case Cmd.WRITE_ACK://写寄存器响应
                         // Any nonzero first byte counts as success. An empty payload makes data[0]
                         // throw.
-                        protocolV32RecvArg.Result = Convert.ToBoolean(recvCmd.data[0]); ;
+                        protocolV32RecvArg.Result = Convert.ToBoolean(recvCmd.data[0]);
                         break;
 
                     case Cmd.READ_ACK://读寄存器响应
                         // The bound properties are overwritten only when the payload passes the
                         // length check; otherwise they stay as they were.
                         if (cmdDataParse(recvCmd.data))
-                            protocolV32RecvArg.Result = true; ;
+                            protocolV32RecvArg.Result = true;
                         break;
                     case Cmd.RESET_ACK://设备复位响应
-                        protocolV32RecvArg.Result = true; ;
+                        protocolV32RecvArg.Result = true;
                         break;
 
                     case Cmd.READ_INFO:

@@ -1,6 +1,8 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.Collections.Generic;
+using SeltaVia.Tool.Protocol;
+using SeltaVia.Tool.Protocol.V33;
 namespace Protocol
 {
     public partial class ProtocolV33Model : ObservableObject
@@ -11,7 +13,7 @@ namespace Protocol
         /// </summary>
         public EventHandler<ProtocolV33RecvEventArgs> RecvResultEvent;
         private ComPort _port;
-        private SeltaVia.Tool.Protocol.V33.ParamsZLA0452 _Params;
+        private ParamsZLA0452 _Params;
 
         public enum Cmd
         {
@@ -72,7 +74,7 @@ namespace Protocol
         [ObservableProperty]
         private byte s4Add;
 
-        public ProtocolV33Model(ComPort port, SeltaVia.Tool.Protocol.V33.ParamsZLA0452 V33params)
+        public ProtocolV33Model(ComPort port, ParamsZLA0452 V33params)
         {
             _port = port;
             // Assigned rather than added, so this model replaces any handler another model
@@ -160,7 +162,7 @@ namespace Protocol
             // Copies the UI values into the stored parameters before packing, so the frame and the
             // parameter object hold the same values.
             _Params.SaveParams(this);
-            List<SeltaVia.Tool.Protocol.RegisterElement> regs = new List<SeltaVia.Tool.Protocol.RegisterElement>();
+            List<RegisterElement> regs = new List<RegisterElement>();
             //打包成8位的列表
             byte[] dataBuffer1 = new byte[20];
             dataBuffer1[0] = S1Baud;
@@ -205,7 +207,7 @@ namespace Protocol
                 case Cmd.CONNECT_ACK:
                     // Nine bytes are expected: type, four version parts and a four-byte ID. Other
                     // lengths, or an unknown type byte, leave Result false.
-                    if (cmd.data_len == 9 && SeltaVia.Tool.Protocol.DeviceType.Dict.TryGetValue(cmd.data[0], out string connectType))
+                    if (cmd.data_len == 9 && DeviceType.Dict.TryGetValue(cmd.data[0], out string connectType))
                     {
                         eventArgs.DeviceType = connectType;
                         // On connect, only a device whose type name contains ZLA0452 counts as
@@ -226,7 +228,7 @@ namespace Protocol
                     break;
                 case Cmd.READ_INFO_ACK:
                     // Unlike the connect reply, any known device type is accepted here.
-                    if (cmd.data_len == 9 && SeltaVia.Tool.Protocol.DeviceType.Dict.TryGetValue(cmd.data[0], out string infoType))
+                    if (cmd.data_len == 9 && DeviceType.Dict.TryGetValue(cmd.data[0], out string infoType))
                     {
                         eventArgs.DeviceType = infoType;
                         eventArgs.Version = cmd.data[1].ToString() + "."

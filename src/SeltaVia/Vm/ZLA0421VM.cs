@@ -159,7 +159,7 @@ namespace SeltaVia.Vm
     public partial class ZLA0421VM : ObservableObject 
     {
 
-        Stateless.StateMachine<VmState, VmTrigger> fsm = new StateMachine<VmState, VmTrigger>(VmState.IDLE);
+        StateMachine<VmState, VmTrigger> fsm = new StateMachine<VmState, VmTrigger>(VmState.IDLE);
 
         [ObservableProperty]
         string[] uartBaudItem = { "1200", "2400", "4800", "9600", "14400", "19200", "38400", "56000", "57600", "115200" };

@@ -10,7 +10,7 @@ using static Protocol.ProtocolV32Model;
 
 namespace SeltaVia.Vm
 {
-    public partial class ZLA0451VM : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
+    public partial class ZLA0451VM : ObservableObject
     {
         public ProtocolV32Model Proto { get; set; }
         public ComPort Port { get; set; } = new ComPort();
@@ -317,7 +317,7 @@ namespace SeltaVia.Vm
                         string info = "设备：" + protoArg.DeviceType + "-" + protoArg.Uid + " | 固件版本号：" + protoArg.Version;
                         SetStatusText("连接成功!", info);
                         fsm.Fire( VmTrigger.CONNECT_SUCCESS );
-                    };
+                    }
                     break;
                 case Cmd.READ_ACK:
                     fsm.Fire(VmTrigger.RECV_SUCCESS);

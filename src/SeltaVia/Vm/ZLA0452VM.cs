@@ -16,7 +16,7 @@ namespace SeltaVia.Vm
         [ObservableProperty]
         private bool isConnected;
 
-        public Protocol.ProtocolV33Model Proto { get; set; }
+        public ProtocolV33Model Proto { get; set; }
 
         [ObservableProperty]
         private string[] uartBaudItem = { "1200", "2400", "4800", "9600", "14400", "19200", "38400", "56000", "57600", "115200" };
@@ -83,7 +83,7 @@ namespace SeltaVia.Vm
         public ZLA0452VM()
         {
             var modelParams = new SeltaVia.Tool.Protocol.V33.ParamsZLA0452();
-            Proto = new Protocol.ProtocolV33Model(Port, modelParams);
+            Proto = new ProtocolV33Model(Port, modelParams);
 
             Proto.RecvResultEvent = new EventHandler<ProtocolV33RecvEventArgs>(PortAckEventHandler);
             _timer.AutoReset = true;
