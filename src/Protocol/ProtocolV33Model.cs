@@ -162,7 +162,6 @@ namespace Protocol
             // Copies the UI values into the stored parameters before packing, so the frame and the
             // parameter object hold the same values.
             _Params.SaveParams(this);
-            List<RegisterElement> regs = new List<RegisterElement>();
             //打包成8位的列表
             byte[] dataBuffer1 = new byte[20];
             dataBuffer1[0] = S1Baud;

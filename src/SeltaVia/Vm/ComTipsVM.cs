@@ -142,12 +142,11 @@ namespace SeltaVia.Vm
 
 
                         //接下来把comInfo中的COM编号拿出来
-                        foreach (Match match in Regex.Matches(comInfo.ComName, @"COM\d{1,4}").Cast<Match>())
+                        foreach (Match match in Regex.Matches(comInfo.ComName, @"COM\d{1,4}"))
                         {
                             // The WMI filter guarantees at least one match. With several matches,
                             // the last one wins.
-                            string temp = match.Value.Trim();
-                            comInfo.ComNumber = temp;
+                            comInfo.ComNumber = match.Value.Trim();
                             
                         }
                         updata_list.Add(comInfo);

@@ -194,8 +194,7 @@ namespace SeltaVia.Vm
         public ZLA0421VM()
         {
 
-            ParamsZLA0421 _params = new ParamsZLA0421();
-            Proto = new ProtocolV30Model(Port, _params);
+            Proto = new ProtocolV30Model(Port, new ParamsZLA0421());
             Proto.RecvResultEvent = new EventHandler<ProtocolV30RecvEventArgs>(PortAckEventHandler);
 
             _timer.AutoReset = true;

@@ -82,8 +82,7 @@ namespace SeltaVia.Vm
 
         public ZLA0441VM()
         {
-            ParamsZLA0441 parms = new ParamsZLA0441();
-            Proto = new ProtocolV31Model(Port, parms);
+            Proto = new ProtocolV31Model(Port, new ParamsZLA0441());
             Proto.RecvResultEvent = PortAckEventHandler;
             //init timer
             _timer.AutoReset = true;

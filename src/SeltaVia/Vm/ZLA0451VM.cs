@@ -214,8 +214,7 @@ namespace SeltaVia.Vm
         private StateMachine<VmState, VmTrigger> fsm = new StateMachine<VmState, VmTrigger>(VmState.IDLE);
         public ZLA0451VM()
         {
-            var Param = new ParamsZLA0451();
-            Proto = new ProtocolV32Model(Port, Param);
+            Proto = new ProtocolV32Model(Port, new ParamsZLA0451());
             Proto.RecvResultEvent = PortAckEventHandler;
 
             // AutoReset repeats TIMEOUT, but the first one from DISCONNECT leads to IDLE, which

@@ -6,6 +6,7 @@ using CommunityToolkit.Mvvm.Input;
 using Newtonsoft.Json;
 
 using Protocol;
+using SeltaVia.Tool.Protocol.V33;
 
 using Stateless;
 
@@ -82,8 +83,7 @@ namespace SeltaVia.Vm
 
         public ZLA0452VM()
         {
-            var modelParams = new SeltaVia.Tool.Protocol.V33.ParamsZLA0452();
-            Proto = new ProtocolV33Model(Port, modelParams);
+            Proto = new ProtocolV33Model(Port, new ParamsZLA0452());
 
             Proto.RecvResultEvent = new EventHandler<ProtocolV33RecvEventArgs>(PortAckEventHandler);
             _timer.AutoReset = true;

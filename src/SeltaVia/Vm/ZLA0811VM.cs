@@ -49,8 +49,7 @@ namespace SeltaVia.Vm
 
         public ZLA0811VM()
         {
-            ParamsZLA0811 param = new();
-            Proto = new(Port, param);
+            Proto = new(Port, new ParamsZLA0811());
             Proto.RecvResultEvent+=PortAckEventHandler;
 
             _timer.AutoReset = true;

@@ -35,11 +35,7 @@ namespace SeltaVia.Tool.Protocol
 
             }
 
-            byte[] returnData = new byte[bytes.Count];
-
-            bytes.CopyTo(returnData);
-
-            return returnData;
+            return bytes.ToArray();
         }
 
         /// <summary>
