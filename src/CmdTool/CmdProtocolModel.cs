@@ -115,8 +115,8 @@ namespace CmdTool
                 {
                     // Data is space-separated hex bytes, e.g. "01 0A" gives two bytes 0x01 and
                     // 0x0A; repeated spaces are ignored.
-                    string[] str = DataText.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    int len = str.Length;
+                    string[] byteTexts = DataText.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    int len = byteTexts.Length;
 
                     //空数据
                     if (len <= 0)
@@ -127,9 +127,9 @@ namespace CmdTool
                     {
                         data = new byte[len];
 
-                        for (int l = 0; l < len; l++)
+                        for (int i = 0; i < len; i++)
                         {
-                            data[l] = Convert.ToByte(str[l], 16);
+                            data[i] = Convert.ToByte(byteTexts[i], 16);
                         }
                     }
                 }

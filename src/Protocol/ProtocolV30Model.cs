@@ -193,17 +193,17 @@ namespace Protocol
 
         public ProtocolV30RecvEventArgs RecvDataParse(byte[] data)
         {
-            ProtocolV30RecvEventArgs Args = new ProtocolV30RecvEventArgs(false);
+            ProtocolV30RecvEventArgs args = new ProtocolV30RecvEventArgs(false);
 
             Command cmd = Command.Unpack(data);
             // A frame that cannot be unpacked yields an unsuccessful result with no command set.
             if (cmd == null)
             {
-                return Args;
+                return args;
             }
             // The code is cast even when it is not a known Cmd value; such replies fall to the
             // default case and stay unsuccessful.
-            Args.RecvCmd = (Cmd)cmd.cmd;
+            args.RecvCmd = (Cmd)cmd.cmd;
             switch ((Cmd)cmd.cmd)
             {
                 case Cmd.CONNECT_ACK:
@@ -211,42 +211,42 @@ namespace Protocol
                     // other reply leaves Result false.
                     if (Encoding.ASCII.GetString(cmd.data).Contains("ZLA0421"))
                     {
-                        Args.DeviceType = "ZLA0421";
-                        Args.Result = true;
+                        args.DeviceType = "ZLA0421";
+                        args.Result = true;
                     }
                     break;
 
                 case Cmd.READ_INFO_ACK:
                     if (cmd.data_len == 0x04)
                     {
-                        Args.Version = cmd.data[0] + "." + cmd.data[1] + "." + cmd.data[2] + "." + cmd.data[3];
-                        Args.Result = true;
+                        args.Version = cmd.data[0] + "." + cmd.data[1] + "." + cmd.data[2] + "." + cmd.data[3];
+                        args.Result = true;
                     }
                     break;
 
                 case Cmd.WRITE_ACK:
                     // Only the first data byte counts: any nonzero value means the device accepted
                     // the write.
-                    Args.Result = System.Convert.ToBoolean(cmd.data[0]);
+                    args.Result = System.Convert.ToBoolean(cmd.data[0]);
                     break;
 
                 case Cmd.READ_ACK:
                     if (cmdDataParse(cmd.data) == true)
                     {
-                        Args.Result = true;
+                        args.Result = true;
                     }
                     break;
 
                 // A reset reply carries no payload to check; its arrival alone counts as success.
                 case Cmd.RESET_ACK:
-                    Args.Result = true;
+                    args.Result = true;
                     break;
 
                 default:
                     break;
             }
 
-            return Args;
+            return args;
         }
 
 

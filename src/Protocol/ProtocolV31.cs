@@ -124,39 +124,39 @@ namespace Protocol
             // Payload is 28 bytes: five ports at 4 bytes each (M1..M4, then S1) as baud, data
             // bits, parity, stop, then four 16-bit timeouts. This layout must match cmdDataParse
             // exactly.
-            byte[] command = new byte[28];
-            command[0] = M1Baud;
-            command[1] = M1Bit;
-            command[2] = M1Parity;
-            command[3] = M1Stop;
-            command[4] = M2Baud;
-            command[5] = M2Bit;
-            command[6] = M2Parity;
-            command[7] = M2Stop;
-            command[8] = M3Baud;
-            command[9] = M3Bit;
-            command[10] = M3Parity;
-            command[11] = M3Stop;
-            command[12] = M4Baud;
-            command[13] = M4Bit;
-            command[14] = M4Parity;
-            command[15] = M4Stop;
-            command[16] = S1Baud;
-            command[17] = S1Bit;
-            command[18] = S1Parity;
-            command[19] = S1Stop;
+            byte[] regData = new byte[28];
+            regData[0] = M1Baud;
+            regData[1] = M1Bit;
+            regData[2] = M1Parity;
+            regData[3] = M1Stop;
+            regData[4] = M2Baud;
+            regData[5] = M2Bit;
+            regData[6] = M2Parity;
+            regData[7] = M2Stop;
+            regData[8] = M3Baud;
+            regData[9] = M3Bit;
+            regData[10] = M3Parity;
+            regData[11] = M3Stop;
+            regData[12] = M4Baud;
+            regData[13] = M4Bit;
+            regData[14] = M4Parity;
+            regData[15] = M4Stop;
+            regData[16] = S1Baud;
+            regData[17] = S1Bit;
+            regData[18] = S1Parity;
+            regData[19] = S1Stop;
             // Timeouts go high byte first; e.g. M1Timeout 1000 (0x03E8) is sent as 0x03, 0x E8.
-            command[20] = (byte)((M1Timeout >> 8) & 0xff);
-            command[21] = (byte)(M1Timeout & 0xff);
-            command[22] = (byte)((M2Timeout >> 8) & 0xff);
-            command[23] = (byte)(M2Timeout & 0xff);
-            command[24] = (byte)((M3Timeout >> 8) & 0xff);
-            command[25] = (byte)(M3Timeout & 0xff);
-            command[26] = (byte)((M4Timeout >> 8) & 0xff);
-            command[27] = (byte)(M4Timeout & 0xff);
+            regData[20] = (byte)((M1Timeout >> 8) & 0xff);
+            regData[21] = (byte)(M1Timeout & 0xff);
+            regData[22] = (byte)((M2Timeout >> 8) & 0xff);
+            regData[23] = (byte)(M2Timeout & 0xff);
+            regData[24] = (byte)((M3Timeout >> 8) & 0xff);
+            regData[25] = (byte)(M3Timeout & 0xff);
+            regData[26] = (byte)((M4Timeout >> 8) & 0xff);
+            regData[27] = (byte)(M4Timeout & 0xff);
 
 
-            byte[] buff = Command.Pack((byte)Cmd.WRITE, command);
+            byte[] buff = Command.Pack((byte)Cmd.WRITE, regData);
             if (_port == null) return false;
             return _port.SendAck(buff, 500);
         }

@@ -163,29 +163,29 @@ namespace Protocol
             // parameter object hold the same values.
             _Params.SaveParams(this);
             //打包成8位的列表
-            byte[] dataBuffer1 = new byte[20];
-            dataBuffer1[0] = S1Baud;
-            dataBuffer1[1] = S1Bit;
-            dataBuffer1[2] = S1Parity;
-            dataBuffer1[3] = S1Stop;
-            dataBuffer1[4] = S2Baud;
-            dataBuffer1[5] = S2Bit;
-            dataBuffer1[6] = S2Parity;
-            dataBuffer1[7] = S2Stop;
-            dataBuffer1[8] = S3Baud;
-            dataBuffer1[9] = S3Bit;
-            dataBuffer1[10] = S3Parity;
-            dataBuffer1[11] = S3Stop;
-            dataBuffer1[12] = S4Baud;
-            dataBuffer1[13] = S4Bit;
-            dataBuffer1[14] = S4Parity;
-            dataBuffer1[15] = S4Stop;
-            dataBuffer1[16] = S1Add;
-            dataBuffer1[17] = S2Add;
-            dataBuffer1[18] = S3Add;
-            dataBuffer1[19] = S4Add;
+            byte[] regData = new byte[20];
+            regData[0] = S1Baud;
+            regData[1] = S1Bit;
+            regData[2] = S1Parity;
+            regData[3] = S1Stop;
+            regData[4] = S2Baud;
+            regData[5] = S2Bit;
+            regData[6] = S2Parity;
+            regData[7] = S2Stop;
+            regData[8] = S3Baud;
+            regData[9] = S3Bit;
+            regData[10] = S3Parity;
+            regData[11] = S3Stop;
+            regData[12] = S4Baud;
+            regData[13] = S4Bit;
+            regData[14] = S4Parity;
+            regData[15] = S4Stop;
+            regData[16] = S1Add;
+            regData[17] = S2Add;
+            regData[18] = S3Add;
+            regData[19] = S4Add;
             //打包成幀
-            byte[] data = Command.Pack((byte)Cmd.WRITE, dataBuffer1);
+            byte[] data = Command.Pack((byte)Cmd.WRITE, regData);
             if (_port == null)
             {
                 return false;

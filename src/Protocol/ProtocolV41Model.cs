@@ -223,14 +223,14 @@ namespace Protocol
             _Params.SaveParams(this);
 
             //获取寄存器数据
-            byte[] dataBase = new byte[5];
+            byte[] regData = new byte[5];
             // Register layout written to the module is Baud, Bit, Parity, Stop, Mode in that
             // order; cmdDataParse reads the same order back.
-            dataBase[0] = Baud;
-            dataBase[1] = Bit;
-            dataBase[2] = Parity;
-            dataBase[3] = Stop;
-            dataBase[4] = Mode;
+            regData[0] = Baud;
+            regData[1] = Bit;
+            regData[2] = Parity;
+            regData[3] = Stop;
+            regData[4] = Mode;
 
             byte[] data;
             // Only Mode 1 carries a bind name after the five fixed bytes; any other mode sends
@@ -247,13 +247,13 @@ namespace Protocol
                 // character is ASCII; non-ASCII characters become one '?' byte each, so the counts
                 // still agree, e.g. name "AB" gives 7 bytes.
                 data = new byte[5 + BindName.Length];
-                Array.Copy(dataBase, data, 5);
+                Array.Copy(regData, data, 5);
                 byte[] bname = Encoding.ASCII.GetBytes(BindName);
                 Array.Copy(bname, 0, data, 5, bname.Length);
             }
             else
             {
-                data = dataBase;
+                data = regData;
             }
 
 

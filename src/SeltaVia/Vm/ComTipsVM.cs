@@ -58,7 +58,7 @@ namespace SeltaVia.Vm
         /// </summary>
         string[] ports_old;
 
-        Timer tm;
+        Timer _timer;
 
         /// <summary>
         /// Held by each tick, so a tick that starts while the previous one still queries waits
@@ -72,10 +72,10 @@ namespace SeltaVia.Vm
 
             // Polls every 500 ms, but only between Loaded and Unloaded; the constructor does not
             // start it.
-            tm = new Timer(500);
+            _timer = new Timer(500);
 
-            tm.AutoReset = true;
-            tm.Elapsed += Tm_Elapsed;
+            _timer.AutoReset = true;
+            _timer.Elapsed += Timer_Elapsed;
         }
 
 
@@ -83,7 +83,7 @@ namespace SeltaVia.Vm
         /// Runs on a thread-pool thread. The WMI query is repeated only when the sorted name list
         /// differs from the previous poll.
         /// </summary>
-        private void Tm_Elapsed(object sender, ElapsedEventArgs e)
+        private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             using var tickScope = tick.EnterScope();
             string[] ports = SerialPort.GetPortNames();
@@ -113,14 +113,14 @@ namespace SeltaVia.Vm
 
         public void Unloaded(object sender, RoutedEventArgs e)
         {
-            tm.Stop();
+            _timer.Stop();
         }
 
 
 
         public void Loaded(object sender, RoutedEventArgs e)
         {
-            tm.Start();
+            _timer.Start();
 
         }
 

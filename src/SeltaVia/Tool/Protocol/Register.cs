@@ -47,7 +47,7 @@ namespace SeltaVia.Tool.Protocol
             List<RegisterElement> regList = new List<RegisterElement>();
 
             int totalLength = data.Length;
-            ushort regAddInt = 0;
+            ushort regAdd = 0;
             byte count = 0;
             int curIndex = 0;
 
@@ -59,7 +59,7 @@ namespace SeltaVia.Tool.Protocol
                     return null;
                 }
 
-                regAddInt = (ushort)((data[curIndex] << 8) + data[curIndex + 1]);
+                regAdd = (ushort)((data[curIndex] << 8) + data[curIndex + 1]);
                 count = data[curIndex + 2];
 
                 // Rejects a count larger than the bytes left after this header, so Take never runs
@@ -73,7 +73,7 @@ namespace SeltaVia.Tool.Protocol
 
                 byte[] dataBytes = data.Skip(curIndex).Take(count).ToArray();
 
-                RegisterElement reg = new RegisterElement(regAddInt, count, dataBytes);
+                RegisterElement reg = new RegisterElement(regAdd, count, dataBytes);
 
                 regList.Add(reg);
 
