@@ -17,16 +17,16 @@ namespace Protocol
 
         public enum Cmd
         {
-            CONNECT = 17,
-            CONNECT_ACK = 18,
-            READ_INFO = 19,
-            READ_INFO_ACK = 20,
-            RESET = 21,
-            RESET_ACK = 22,
-            WRITE = 49,
-            WRITE_ACK = 50,
-            READ = 51,
-            READ_ACK = 52,
+            CONNECT = 0x11,
+            CONNECT_ACK = 0x12,
+            READ_INFO = 0x13,
+            READ_INFO_ACK = 0x14,
+            RESET = 0x15,
+            RESET_ACK = 0x16,
+            WRITE = 0x31,
+            WRITE_ACK = 0x32,
+            READ = 0x33,
+            READ_ACK = 0x34,
         }
 
         [ObservableProperty]
